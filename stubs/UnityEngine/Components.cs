@@ -45,10 +45,11 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
-    /// <summary>Centred on its object's position.</summary>
+    /// <summary>Centred on its object's position plus offset.</summary>
     public abstract class Collider2D : Component
     {
-        internal Vector2 centre => transform.position;
+        public Vector2 offset;
+        internal Vector2 centre => transform.position + (Vector3)offset;
         internal abstract bool Contains(Vector2 point);
         /// <summary>How far the point is outside this collider; 0 inside.</summary>
         internal abstract float DistanceTo(Vector2 point);
