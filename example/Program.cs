@@ -23,10 +23,12 @@ public static class Game
 
     static Game() => Application.quitting += () => quit = true;
 
-    /// <summary>Registers the scenes, seeds the random numbers so that a run can be repeated, and loads Boot, which loads Main.</summary>
+    /// <summary>Registers the scenes, seeds the random numbers so that a run can be repeated, and loads Boot,
+    /// which loads Main. The mouse starts away from everything.</summary>
     public static void Start(int seed = 1)
     {
         quit = false;
+        Input.mousePosition = new Vector3(-10, -10, 0);
         Scenes.Register();
         UnityEngine.Random.InitState(seed);
         SceneManager.LoadScene(0);
