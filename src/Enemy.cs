@@ -112,6 +112,9 @@ public class Enemy : MonoBehaviour
         if (totalPathTime > elapsedTime)
         {
             return Vector2.Lerp(startPos, endPos, elapsedTime / totalPathTime);
+        } else if (nextWaypoint == waypoints.Length - 1) {
+            // On the last segment there is no next one: the enemy stops at the goal.
+            return endPos;
         } else {
             startPos = getWaypoint(nextWaypoint);
             endPos = getWaypoint(nextWaypoint + 1);

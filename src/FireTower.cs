@@ -61,12 +61,12 @@ public class FireTower : MonoBehaviour
 			// Damage is applied continuously: damage per second scaled by the frame time.
 			closestEnemy.GetComponent<Enemy>().takeDamage(damage * Time.deltaTime);
 
-            // bulletCooldown is never reset after a shot, so once it reaches 0 a bullet is spawned
-            // every frame.
+            // After each bullet the cooldown starts again from initialBulletCooldown.
             if (displayBullets && bulletCooldown <= 0)
             {
                 bulletPool.generateBullet(this.transform.position, 
                                           closestEnemy.GetComponent<Enemy>().getPosition(bulletTravelTime));
+                bulletCooldown = initialBulletCooldown;
             }
         }
         else if (isFiring)
