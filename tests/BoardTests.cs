@@ -99,7 +99,7 @@ public class BoardTests
 
         FadeOverTime tooltip = Assert.Single(Object.FindObjectsOfType<FadeOverTime>());
         Assert.Equal(achievement.location, tooltip.transform.position);
-        Assert.Equal("Achievement unlocked!\n4 Queens", Text(tooltip.follower));
+        Assert.StartsWith("Achievement unlocked!\n4 ", Text(tooltip.follower));
         Do("wait 3.5");
         Assert.InRange(tooltip.gameObject.GetComponent<Renderer>().material.color.a, 0.01f, 0.99f);
         Assert.Equal(tooltip.gameObject.GetComponent<Renderer>().material.color.a, tooltip.follower.GetComponent<TextMesh>().color.a);

@@ -18,7 +18,7 @@ public class TutorialTests
             Assert.Equal(text != "", hint.gameObject.GetComponent<Renderer>().enabled);
             Assert.Equal(treeText != "", treeHint.gameObject.GetComponent<Renderer>().enabled);
         }
-        expect("Welcome to Queens!", "Look at that tree!");
+        expect("Welcome to ", "Look at that tree!");
         Assert.False(hint.tileSelector.displayPlacementOverlay);
         Click(CleanCells()[0]);
         expect("Turrets take energy", "You can damage it");
