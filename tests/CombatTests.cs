@@ -12,13 +12,19 @@ public class CombatTests
 
     static bool Firing(FireTower fire) => fire.fire1.activeSelf || fire.fire2.activeSelf;
 
-    /// <summary>A turret beside the road, with wave 1 coming, until it fires.</summary>
-    static FireTower TurretFiring()
+    /// <summary>A turret beside the road, with wave 1 coming.</summary>
+    static FireTower TurretBesideTheRoad()
     {
         Game.Start();
         Click(new Vector3Int(5, 3, 0));
         Do("wait 1", "click 13 6");
-        FireTower fire = At<FireTower>(5, 3);
+        return At<FireTower>(5, 3);
+    }
+
+    /// <summary>The same, once it fires.</summary>
+    static FireTower TurretFiring()
+    {
+        FireTower fire = TurretBesideTheRoad();
         WaitUntil(() => Firing(fire), 20);
         return fire;
     }
@@ -32,12 +38,9 @@ public class CombatTests
     [Fact]
     public void TurretTurnsToTheEnemyNearestItsGoalAndBurnsIt()
     {
-        Game.Start();
-        Click(new Vector3Int(5, 3, 0));
-        Do("wait 1", "click 13 6");
-        TrackEnemy track = At<TrackEnemy>(5, 3);
-        TurnTower turn = track.gameObject.GetComponent<TurnTower>();
-        FireTower fire = track.gameObject.GetComponent<FireTower>();
+        FireTower fire = TurretBesideTheRoad();
+        TrackEnemy track = fire.gameObject.GetComponent<TrackEnemy>();
+        TurnTower turn = fire.gameObject.GetComponent<TurnTower>();
         WaitUntil(() => track.getListOfEnemiesInRange().Count >= 2, 20);
         List<GameObject> inRange = track.getListOfEnemiesInRange();
         Assert.All(inRange, e => Assert.True(Vector3.Distance(e.transform.position, track.transform.position) < 2.8f));

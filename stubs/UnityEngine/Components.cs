@@ -50,7 +50,7 @@ namespace UnityEngine
     {
         public Vector2 offset;
         internal Vector2 centre => transform.position + (Vector3)offset;
-        internal abstract bool Contains(Vector2 point);
+        internal bool Contains(Vector2 point) => DistanceTo(point) == 0;
         /// <summary>How far the point is outside this collider; 0 inside.</summary>
         internal abstract float DistanceTo(Vector2 point);
 
@@ -69,8 +69,6 @@ namespace UnityEngine
     {
         public Vector2 size = new Vector2(1, 1);
 
-        internal override bool Contains(Vector2 point) => DistanceTo(point) == 0;
-
         internal override float DistanceTo(Vector2 point)
         {
             float dx = MathF.Max(MathF.Abs(point.x - centre.x) - size.x / 2, 0);
@@ -82,8 +80,6 @@ namespace UnityEngine
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-
-        internal override bool Contains(Vector2 point) => DistanceTo(point) == 0;
 
         internal override float DistanceTo(Vector2 point) =>
             MathF.Max(MathF.Sqrt((point.x - centre.x) * (point.x - centre.x) + (point.y - centre.y) * (point.y - centre.y)) - radius, 0);
