@@ -36,7 +36,7 @@ public class CorruptableEntity : MonoBehaviour
     {
         if (health > 0)
         {
-            for (int i = 0; i < area.Length; i++)
+            for (int i = 0; i < area.Length && health > 0; i++)
             {
                 // One health is lost per corrupted tile per frame, so several tiles corrupted in
                 // the same frame can take several points at once.

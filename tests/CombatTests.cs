@@ -188,8 +188,13 @@ public class CombatTests
         Assert.Equal(1, tree.health);
         Assert.Equal("1 ❤", Text(tree.textObject));
         Assert.All(tree.area, c => Assert.Equal(0, Property(c, BackgroundTile.CORRUPTED)));
-        selector.incrementCorruption(tree.area[0]);
+        int deaths = 0;
+        tree.callbacks.Add(who => deaths++);
+        foreach (Vector3Int cell in tree.area)
+            selector.incrementCorruption(cell);
         Do("wait 0.1");
+        Assert.Equal(0, tree.health);
+        Assert.Equal(1, deaths);
         Assert.Equal("", Text(tree.textObject));
         Assert.DoesNotContain(tree, Object.FindObjectsOfType<CorruptableEntity>());
     }
