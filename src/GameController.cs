@@ -92,7 +92,7 @@ public class GameController : MonoBehaviour
 					SceneManager.LoadScene(nextSceneName);
 				});
 			}
-			else
+			else if (currentWave < maxWave)
 			{
 				ongoingWave = false;
                 currentWave++;

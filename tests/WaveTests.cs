@@ -107,6 +107,8 @@ public class WaveTests
             WaitUntil(() => controller.gameOver);
             Do("wait 1");
             Assert.Single(Object.FindObjectsOfType<TextMesh>(), t => t.text == "Victory!");
+            Assert.Equal(1, controller.currentWave);
+            Assert.Equal(3, controller.turretsAvailable);
             Do("click 6 3", "wait 0.1");
             Assert.Equal(next, SceneManager.GetActiveScene().name);
         }
