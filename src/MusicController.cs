@@ -24,6 +24,7 @@ public class MusicController : MonoBehaviour
         theSource.Stop();
 
         theSource.clip = music;
+        theSource.volume = volume;
         theSource.Play();
     }
 }

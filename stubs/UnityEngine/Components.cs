@@ -39,6 +39,7 @@ namespace UnityEngine
     public class AudioSource : Component
     {
         public AudioClip clip;
+        public float volume = 1;
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;
