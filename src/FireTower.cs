@@ -84,4 +84,13 @@ public class FireTower : MonoBehaviour
             bulletCooldown -= Time.deltaTime;
         }
     }
+
+    // A turret destroyed while firing, as on a scene load, stops counting as a shooter.
+    void OnDestroy()
+    {
+        if (isFiring && soundController != null)
+        {
+            soundController.reduceFirers();
+        }
+    }
 }

@@ -136,6 +136,14 @@ public class CombatTests
             }
         }
         Assert.Equal(new[] { 0, 1, 2 }, seen.OrderBy(n => n));
+
+        // Retry or Continue loads a scene while turrets fire.
+        Do("click 13 6");
+        WaitUntil(() => sound.totalFirers > 0, 20);
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Main");
+        Do("wait 1");
+        Assert.Equal(0, sound.totalFirers);
+        Assert.False(sound.theSource.isPlaying);
     }
 
     [Fact]
