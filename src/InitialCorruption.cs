@@ -17,7 +17,7 @@ public class InitialCorruption : MonoBehaviour
     {
         for(int i = 0; i < initialSpots.Count; i++)
         {
-            gridInformation.SetPositionProperty(initialSpots[i], "CORRUPTED", 1);
+            gridInformation.SetPositionProperty(initialSpots[i], BackgroundTile.CORRUPTED, 1);
         }
 
         if(randomCorruptions > 0)
@@ -37,7 +37,7 @@ public class InitialCorruption : MonoBehaviour
                     Vector3Int target = new Vector3Int(initPos.x + x, initPos.y + y, initPos.z);
                     TileBase tile = tilemap.GetTile(target);
                     if(tile is BackgroundTile
-                        && gridInformation.GetPositionProperty(target, "CORRUPTED", 0) == 0)
+                        && gridInformation.GetPositionProperty(target, BackgroundTile.CORRUPTED, 0) == 0)
                     {//must be backgroundtile that's not road, and not corrupted
                         BackgroundTile b = (BackgroundTile)tile;
                         if(!b.isRoadTile)
@@ -65,7 +65,7 @@ public class InitialCorruption : MonoBehaviour
             // the rest of the count is dropped.
             for(int i = 0; i < randomCorruptions && i < allPositions.Count; i++)
             {
-                gridInformation.SetPositionProperty(allPositions[i], "CORRUPTED", 1);
+                gridInformation.SetPositionProperty(allPositions[i], BackgroundTile.CORRUPTED, 1);
             }
         }
     }

@@ -27,7 +27,7 @@ public class TileBlesser : MonoBehaviour
 
         for(int i = 0; i < initialBlessings.Length; i++)
         {
-            gridInformation.SetPositionProperty(initialBlessings[i], "BLESSED", 1);
+            gridInformation.SetPositionProperty(initialBlessings[i], BackgroundTile.BLESSED, 1);
             blessedTiles.Add(initialBlessings[i]);
         }
     }
@@ -99,11 +99,11 @@ public class TileBlesser : MonoBehaviour
     public bool attemptToBless(Vector3Int location, int xChange, int yChange)
     {
         Vector3Int newLocation = new Vector3Int(location.x + xChange, location.y + yChange, location.z);
-        if(gridInformation.GetPositionProperty(newLocation, "BLESSED", 0) == 0)
+        if(gridInformation.GetPositionProperty(newLocation, BackgroundTile.BLESSED, 0) == 0)
         {//not blessed already (can't bless twice)
             if(tilemap.HasTile(newLocation))
             {//has a tile to bless
-                gridInformation.SetPositionProperty(newLocation, "BLESSED", 1);
+                gridInformation.SetPositionProperty(newLocation, BackgroundTile.BLESSED, 1);
                 GameObject blessing = Instantiate(blessPrefab, tilemap.GetCellCenterWorld(newLocation), Quaternion.identity);
                 blessing.GetComponent<CorruptableEntity>().area = new Vector3Int[1]{newLocation};
                 // Once the new entity is destroyed, its cell leaves blessedTiles and can no longer

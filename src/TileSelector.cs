@@ -49,7 +49,7 @@ public class TileSelector : MonoBehaviour
                     {
                         // The overlay was drawn along the same eight rays, so writing 0 along them
                         // removes it before the new cell is drawn.
-                        gridInformation.SetPositionProperty(previousMousePosOnGrid, "HIGHLIGHT", 0);
+                        gridInformation.SetPositionProperty(previousMousePosOnGrid, BackgroundTile.HIGHLIGHT, 0);
                         if(displayPlacementOverlay)
                         {
                             for(int x = -1; x <= 1; x++)
@@ -59,7 +59,7 @@ public class TileSelector : MonoBehaviour
                                     if(x == 0 && y == 0)
                                         continue;
 
-                                    cascadeProperty(previousMousePosOnGrid, x, y, "HIGHLIGHT", 0);
+                                    cascadeProperty(previousMousePosOnGrid, x, y, BackgroundTile.HIGHLIGHT, 0);
                                 }
                             }
                         }
@@ -83,13 +83,13 @@ public class TileSelector : MonoBehaviour
                 BackgroundTile currTile = (BackgroundTile)currTileBase;
                 //Check if the tile is a road tile. If it isn't the move on
                 if(!currTile.isRoadTile
-                    && gridInformation.GetPositionProperty(mousePosOnGrid, "CORRUPTED", 0) == 0)
+                    && gridInformation.GetPositionProperty(mousePosOnGrid, BackgroundTile.CORRUPTED, 0) == 0)
                 {
                     // The overlay traces the eight lines that placing a unit here would corrupt,
                     // each running to the first missing tile.
                     if(hasTurretsAvailable()) //show an "ok" cursor
                     {
-                        gridInformation.SetPositionProperty(mousePosOnGrid, "HIGHLIGHT", 1);
+                        gridInformation.SetPositionProperty(mousePosOnGrid, BackgroundTile.HIGHLIGHT, 1);
                         if(displayPlacementOverlay)
                         {
                             for(int x = -1; x <= 1; x++)
@@ -99,7 +99,7 @@ public class TileSelector : MonoBehaviour
                                     if(x == 0 && y == 0)
                                         continue;
 
-                                    cascadeProperty(mousePosOnGrid, x, y, "HIGHLIGHT", 2);
+                                    cascadeProperty(mousePosOnGrid, x, y, BackgroundTile.HIGHLIGHT, 2);
                                 }
                             }
                         }
@@ -108,7 +108,7 @@ public class TileSelector : MonoBehaviour
                     {
                         // When no units are left, only the hovered cell is marked and no overlay
                         // is drawn.
-                        gridInformation.SetPositionProperty(mousePosOnGrid, "HIGHLIGHT", 2);
+                        gridInformation.SetPositionProperty(mousePosOnGrid, BackgroundTile.HIGHLIGHT, 2);
                     }
                     tilemap.RefreshTile(mousePosOnGrid);
                 }
@@ -122,7 +122,7 @@ public class TileSelector : MonoBehaviour
         // Unlike OnMouseOver, this clears the cell even if it is a road tile.
         if(tilemap.HasTile(previousMousePosOnGrid))
         { 
-            gridInformation.SetPositionProperty(previousMousePosOnGrid, "HIGHLIGHT", 0);
+            gridInformation.SetPositionProperty(previousMousePosOnGrid, BackgroundTile.HIGHLIGHT, 0);
             if(displayPlacementOverlay)
             {
                 for(int x = -1; x <= 1; x++)
@@ -132,7 +132,7 @@ public class TileSelector : MonoBehaviour
                         if(x == 0 && y == 0)
                             continue;
 
-                        cascadeProperty(previousMousePosOnGrid, x, y, "HIGHLIGHT", 0);
+                        cascadeProperty(previousMousePosOnGrid, x, y, BackgroundTile.HIGHLIGHT, 0);
                     }
                 }
             }
@@ -152,7 +152,7 @@ public class TileSelector : MonoBehaviour
                 BackgroundTile background = (BackgroundTile)tilemap.GetTile(previousMousePosOnGrid);
                 Vector3 worldPos = tilemap.GetCellCenterWorld(previousMousePosOnGrid);
 
-                if(gridInformation.GetPositionProperty(previousMousePosOnGrid, "CORRUPTED", 0) == 0
+                if(gridInformation.GetPositionProperty(previousMousePosOnGrid, BackgroundTile.CORRUPTED, 0) == 0
                 && !background.isRoadTile)
                 {
                     Debug.Log("turret creation OK");
@@ -178,7 +178,7 @@ public class TileSelector : MonoBehaviour
                 else
                 {
                     Debug.Log("Turret creation FAIL");
-                    Debug.Log("Corruption: " + gridInformation.GetPositionProperty(previousMousePosOnGrid, "CORRUPTED", 0) + ", !Road tile: " + !background.isRoadTile);
+                    Debug.Log("Corruption: " + gridInformation.GetPositionProperty(previousMousePosOnGrid, BackgroundTile.CORRUPTED, 0) + ", !Road tile: " + !background.isRoadTile);
                 }
                 tilemap.RefreshTile(previousMousePosOnGrid);
             }
@@ -197,7 +197,7 @@ public class TileSelector : MonoBehaviour
         {
             // Energy starts only from cells that were clean before this placement and flies back
             // toward the placed cell.
-            if(gridInformation.GetPositionProperty(nextPosition, "CORRUPTED", 0) == 0)
+            if(gridInformation.GetPositionProperty(nextPosition, BackgroundTile.CORRUPTED, 0) == 0)
             {
                 Vector3 targetLocation = tilemap.GetCellCenterWorld(nextPosition);
                 targetLocation.z = -1f; //want them drawn above backgroun but not _too_ high (so Turret icon can pop up)
@@ -235,9 +235,9 @@ public class TileSelector : MonoBehaviour
     /// </summary>
     public void incrementCorruption(Vector3Int position)
     {
-        gridInformation.SetPositionProperty(position, "CORRUPTED", gridInformation.GetPositionProperty(position, "CORRUPTED", 0) + 1);
+        gridInformation.SetPositionProperty(position, BackgroundTile.CORRUPTED, gridInformation.GetPositionProperty(position, BackgroundTile.CORRUPTED, 0) + 1);
         // Corruption always wipes BLESSED on the same cell.
-        gridInformation.SetPositionProperty(position, "BLESSED", 0);
+        gridInformation.SetPositionProperty(position, BackgroundTile.BLESSED, 0);
     }
 
     // Start is called before the first frame update
