@@ -22,8 +22,7 @@ public class FadeOverTime : MonoBehaviour
         // A negative delay means the object never fades.
         if (delay < 0)
             yield break;
-		var yielder = new WaitForSeconds(delay);
-		yield return yielder;
+		yield return new WaitForSeconds(delay);
 		fade = true;
 	}
 
