@@ -87,8 +87,8 @@ public class GameController : MonoBehaviour
             {
 				gameOver = true;
 				GameObject winScreen = Instantiate(victoryPrefab, victoryDefeatLocation, Quaternion.identity);
-				ButtonBehavior yepYep = winScreen.GetComponentInChildren<ButtonBehavior>();
-				yepYep.addCallback((who) => {
+				ButtonBehavior continueButton = winScreen.GetComponentInChildren<ButtonBehavior>();
+				continueButton.addCallback((who) => {
 					SceneManager.LoadScene(nextSceneName);
 				});
 			}
@@ -281,8 +281,8 @@ public class GameController : MonoBehaviour
                 gameOver = true;
                 GameObject loseScreen = Instantiate(defeatPrefab, 
                                                     victoryDefeatLocation, Quaternion.identity);
-                ButtonBehavior yepYep = loseScreen.GetComponentInChildren<ButtonBehavior>();
-                yepYep.addCallback((who) => {
+                ButtonBehavior retryButton = loseScreen.GetComponentInChildren<ButtonBehavior>();
+                retryButton.addCallback((who) => {
                     // On defeat the current scene is reloaded. On victory, nextSceneName is loaded
                     // instead.
                     SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex);
