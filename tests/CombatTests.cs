@@ -197,7 +197,7 @@ public class CombatTests
         Assert.Equal("1 ❤", Text(tree.textObject));
         Assert.All(tree.area, c => Assert.Equal(0, Property(c, BackgroundTile.CORRUPTED)));
         int deaths = 0;
-        tree.callbacks.Add(who => deaths++);
+        tree.addDestroyNotification(who => deaths++);
         foreach (Vector3Int cell in tree.area)
             selector.incrementCorruption(cell);
         Do("wait 0.1");
